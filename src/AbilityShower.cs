@@ -8,6 +8,7 @@ public class AbilityShower : MonoBehaviour {
     int nBaseNum = 0;
     int tBaseNum = 0;
     Vector2 timeNumAni = Vector2.zero;
+    Coroutine numAni;
 
     public Text fixNum;
     int nFixNum = 0;
@@ -28,14 +29,14 @@ public class AbilityShower : MonoBehaviour {
     public void SetMe(int num, int fix, float inTime) {
         if (tBaseNum == num && tFixNum == fix)
             return;
-        // A fresh RefreshNum() call builds a new enumerator, so this stop never reaches the
-        // running one and two animations can overlap.
-        StopCoroutine(RefreshNum());
+        // Stops the running animation, so only one advances the shared timer.
+        if (numAni != null)
+            StopCoroutine(numAni);
         timeNumAni.x = 0;
         timeNumAni.y = inTime;
         tBaseNum = num;
         tFixNum = fix;
-        StartCoroutine(RefreshNum());
+        numAni = StartCoroutine(RefreshNum());
     }
 
     void ShowNum(int num, int fix) {

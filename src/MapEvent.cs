@@ -625,9 +625,7 @@ public class MapEvent : MonoBehaviour
     {
         
         nodeMenuShowCt++;
-        // Uses endNode, the last node the player tapped, not playerAtNode, so the two should agree
-        // when this runs.
-        switch (endNode.TypeCode)
+        switch (playerAtNode.TypeCode)
         {
             case 0:
                 UiMgr.Me.ShowPage(PageTypes.Village, PageShiftType.AddExclusive);
@@ -739,19 +737,25 @@ public class MapEvent : MonoBehaviour
 
         for (int n = 0; n < sNode.links.Count; ++n)
         {
+            if (!sNode.CheckWayClear(sNode.links[n]))
+            {
+                continue;
+            }
             if (sNode.links[n] == tNode && sNode.CheckWayClear(sNode.links[n]))
             {
                 _path.Push(tNode);
                 return _path;
             }
             mnList.Add(sNode.links[n]);
-            // First-ring entries get parent -1. These neighbours are added even when their way
-            // from sNode is not clear.
+            // First-ring entries get parent -1.
             pathTree.Add(GetPathItem(sNode.links[n], -1));
         }
 
         int ncounter = 0;
-        // Throws if sNode has no links.
+        if (mnList.Count == 0)
+        {
+            return _path;
+        }
         MapNode dot = mnList[ncounter];
 
         while (ncounter < mnList.Count)
@@ -780,8 +784,7 @@ public class MapEvent : MonoBehaviour
             }
         }
 
-        // Reaching tNode with parent -1 means the first ring reached it only through a blocked
-        // direct link, so the result is no path.
+        // A first-ring tNode has already returned above.
         if (pathTree[ncounter].ParentIndex == -1)
         {
             return _path;

@@ -23,7 +23,7 @@ public class PageGuide : Page {
 	public Text DialogMsg;
 	public Image Dialog;
 
-	GuideStep nowStep;
+	GuideStep nowStep = (GuideStep)(-1);
 
 	/// <summary>
 	/// Step values are stored as their enum integers, so reordering or inserting GuideStep members

@@ -85,8 +85,7 @@ public class ShopItemCtr : MonoBehaviour {
 
     public void UpdateSelectItem() {
         var itemIcn = iconList[nowIndex].GetComponent<ItemIcon>();
-        // The id here uses a fixed 1000 rather than nowShowType * 1000.
-        itemIcn.SetCount(PlayerInfo.Me.GetItemCt(1000 + nowIndex));
+        itemIcn.SetCount(PlayerInfo.Me.GetItemCt(nowShowType * 1000 + nowIndex));
     }
 
     public void UnlockSelected() {
