@@ -10,7 +10,7 @@ public static class Program
 	public static void Main(string[] args)
 	{
 		Scene.Build(args.Length > 0 ? args[0] : "./save");
-		Host.Frame();
+		Host.Frames(2);
 		string l;
 		while ((l = Console.ReadLine()) != null) Run(l);
 	}

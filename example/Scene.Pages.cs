@@ -53,7 +53,7 @@ public static partial class Scene
 		pages = ui.PagePrefabs = new GameObject[19];
 		foreach (PageTypes t in new[] { PageTypes.Village, PageTypes.Setup, PageTypes.Active })
 			Btn(Pg<Page>(t), t + "Close", "CloseMe");
-		Fill(Pg<PageCover>(PageTypes.Cover));
+		Fill(Pg<PageCover>(PageTypes.Cover)).Bgm.clip = new AudioClip { name = "bgm" };
 		Txt(Pg<PageLoading>(PageTypes.Loading).transform, "Tip", "加载中...");
 
 		PageMain m = Pg<PageMain>(PageTypes.Main);

@@ -3,7 +3,7 @@ using UnityEngine;
 public class BulletObj : MonoBehaviour {
 	public float minRotZ;
 	public float maxRotZ;
-	public float Spd = 6;
+	float spd = 6;
 	protected float rotZ;
 	protected Transform tm;
 	Transform root;
@@ -24,7 +24,7 @@ public class BulletObj : MonoBehaviour {
 		if (GD.GlobleSpd > 0)
 		{
 			Vector3 to = PlayerCharaV2.Me.transform.position - root.position;
-			transform.localPosition = Vector3.MoveTowards(transform.localPosition, to, Spd * GD.GlobleSpd * Time.deltaTime);
+			transform.localPosition = Vector3.MoveTowards(transform.localPosition, to, spd * GD.GlobleSpd * Time.deltaTime);
 			if (transform.localPosition == to)
 			{
 				GameMgr.Me.PlayerHit(atk);

@@ -7,7 +7,6 @@ public class EfxObj : MonoBehaviour {
 }
 
 public class PartDropper : EfxObj {
-	public float gravity = 20;
 	Vector3 v;
 
 	public void VelocityUp() { v = new Vector3(Random.Range(-2f, 2f), 8, 0); }
@@ -16,7 +15,7 @@ public class PartDropper : EfxObj {
 	void Update()
 	{
 		float dt = Time.deltaTime * GD.GlobleSpd;
-		v.y -= gravity * dt;
+		v.y -= 20 * dt;
 		transform.localPosition += v * dt;
 	}
 }

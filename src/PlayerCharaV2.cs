@@ -26,9 +26,10 @@ public class PlayerCharaV2 : MonoBehaviour {
 		}
 		if (stepTime >= 0)
 		{
-			stepTime = Mathf.Min(stepTime + Time.deltaTime, 0.6f);
-			transform.localPosition = home + new Vector3(1.5f * Mathf.Sin(Mathf.PI * stepTime / 0.6f), 0, 0);
-			if (stepTime == 0.6f) stepTime = -1;
+			// Out of the strike's reach in 0.1 s, back after 1.2 s.
+			stepTime = Mathf.Min(stepTime + Time.deltaTime, 1.2f);
+			transform.localPosition = home - new Vector3(3 * Mathf.Clamp01(Mathf.Min(stepTime, 1.2f - stepTime) * 10), 0, 0);
+			if (stepTime == 1.2f) stepTime = -1;
 		}
 		if (FlagDemoSlide || FlagDemoDoubleKill)
 		{

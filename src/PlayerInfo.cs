@@ -12,7 +12,6 @@ public class PlayerInfo
 	public int[] livenessList;
 	public int LastPassLevelID;
 	public string PosNodeName;
-	public MapNode PosNode;
 	public Dictionary<int, int2> NodeStateList;
 	public Dictionary<int, int> LineStateList;
 	public List<int> ParticleStateList;
@@ -27,6 +26,17 @@ public class PlayerInfo
 	Dictionary<int, int2> scores;
 	List<string> doneEvents;
 	int[] stageItems;
+
+	MapNode posNode;
+	public MapNode PosNode
+	{
+		get { return posNode; }
+		set
+		{
+			posNode = value;
+			PosNodeName = value.NodeName;
+		}
+	}
 
 	public event System.Action<int> ActPtUpdate;
 	int actionPt;
@@ -93,8 +103,6 @@ public class PlayerInfo
 
 	public void SavePlayer()
 	{
-		if (PosNode != null)
-			PosNodeName = PosNode.NodeName;
 		PlayerPrefs.SetInt("s0Money", Money);
 		PlayerPrefs.SetInt("s0Diamond", Diamond);
 		PlayerPrefs.SetInt("s0ActionPt", actionPt);

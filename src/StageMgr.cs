@@ -21,6 +21,7 @@ public class StageMgr : MonoBehaviour {
 	public void StartStage(int levelID)
 	{
 		ClearStage();
+		UiMgr.Me.HideAllPage();
 		LevelID = levelID;
 		actions = ODB.GetStageActions(levelID);
 		next = 0;
@@ -44,7 +45,7 @@ public class StageMgr : MonoBehaviour {
 
 	public void ClearStage()
 	{
-		foreach (GameObject go in spawned) Destroy(go);
+		for (int i = 0; i < StageRoot.childCount; i++) Destroy(StageRoot.GetChild(i).gameObject);
 		spawned.Clear();
 		Enemies.Clear();
 		flagPlaying = false;

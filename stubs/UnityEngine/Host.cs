@@ -103,7 +103,7 @@ namespace UnityEngine
 			foreach (var t in g.tr.ch) Walk(t.go, l, false);
 		}
 
-		static bool Runs(Component c) => c is MonoBehaviour b && c.awoke && !c.dead && b.enabled && c.go.activeInHierarchy;
+		static bool Runs(Component c) => c is Behaviour b && c.awoke && !c.dead && b.enabled && c.go.activeInHierarchy;
 
 		internal static void Wake(GameObject g)
 		{
@@ -117,7 +117,7 @@ namespace UnityEngine
 			var t = c.GetType();
 			if (!mc.TryGetValue((t, n), out var m))
 			{
-				for (var k = t; m == null && k.Assembly != typeof(Host).Assembly; k = k.BaseType)
+				for (var k = t; m == null && k != typeof(Object); k = k.BaseType)
 					m = k.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
 						.FirstOrDefault(x => x.Name == n && x.GetParameters().Length <= 1);
 				mc[(t, n)] = m;

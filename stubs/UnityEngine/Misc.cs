@@ -58,6 +58,8 @@ namespace UnityEngine
 	{
 		public AudioClip clip { get; set; }
 		public bool loop { get; set; }
+		public bool playOnAwake = true;
+		void Start() { if (playOnAwake) Play(); }
 		public void Play() => PlayOneShot(clip);
 		public void Stop() { }
 		public void PlayOneShot(AudioClip clip) { if (clip && isActiveAndEnabled) Console.WriteLine("sound " + clip.name); }

@@ -41,8 +41,9 @@ public class DataTests
 		p.LostItem(new[] { 1000, 1000 });
 		Assert.Equal(0, p.GetItemCt(1000));
 		Assert.Equal(new[] { 1001, 1002 }, p.GetItemList(1).Keys);
+		p.GainItem(1003, 1);
 		p.GainItem(1000, 1);
-		Assert.Equal(new[] { 1000, 1001, 1002 }, p.GetItemList(1).Keys);
+		Assert.Equal(new[] { 1000, 1001, 1002, 1003 }, p.GetItemList(1).Keys);
 		Assert.Equal(new[] { 2000, 2001, 2002 }, p.GetItemList(2).Keys);
 	}
 

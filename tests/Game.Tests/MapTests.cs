@@ -72,7 +72,7 @@ public class MapTests
 		PlayerInfo.Me.PosNodeName = "神秘祠堂";
 		GameMgr.Me.ToMapPage();
 		MapEvent.Me.ReachNodeEvent();
-		Assert.DoesNotContain("sound", Program.Run("frames 90"));
+		Assert.DoesNotContain("sound s5", Program.Run("frames 90"));
 		Assert.True(PageTalk.Me);
 		string o = Program.Run("click TalkBtn") + Program.Run("frames 150");
 		Assert.False(PageTalk.Me);

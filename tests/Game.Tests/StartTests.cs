@@ -15,9 +15,8 @@ public class StartTests
 	public void CoverLoadsIntoMainPageWithTitleBar()
 	{
 		Scene.Build(NewSave());
-		Host.Frame();
+		Assert.Contains("sound bgm", Program.Run("frames 2"));
 		Assert.IsType<PageCover>(Assert.Single(UiMgr.Me.Pages));
-		Assert.True(PageCoverBgm().enabled);
 		Assert.Contains("Touch cover, ready to start", Program.Run("click StartGame"));
 		Assert.IsType<PageLoading>(Assert.Single(UiMgr.Me.Pages));
 		Host.Frames(60);
@@ -34,12 +33,7 @@ public class StartTests
 		Scene.Build(save);
 		PlayerPrefs.SetInt("s0SoundState", 0);
 		Scene.Build(save);
-		Host.Frame();
-		Assert.False(PageCoverBgm().enabled);
-	}
-
-	static AudioSource PageCoverBgm()
-	{
-		return Scene.UiRoot.GetComponentsInChildren<PageCover>()[0].Bgm;
+		Assert.DoesNotContain("sound bgm", Program.Run("frames 2"));
+		Assert.False(UiMgr.Me.Pages[0].GetComponent<PageCover>().Bgm.enabled);
 	}
 }
