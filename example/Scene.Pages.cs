@@ -126,7 +126,7 @@ public static partial class Scene
 		GameObject icon = pool.ItemIconObj = Prefab("ItemIcon");
 		icon.AddComponent<Button>();
 		Fill(icon.AddComponent<ItemIcon>()).CostOff.SetActive(false);
-		Add<CircleShow>(pool.CirclePickObj = Prefab("CirclePick"));
+		Txt(Add<CircleShow>(pool.CirclePickObj = Prefab("CirclePick")).Circle.transform, "Ring", "○");
 		pool.ResIcons = new[] { Spr("Gold"), Spr("Diamond"), Spr("Money") };
 	}
 }

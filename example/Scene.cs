@@ -32,6 +32,7 @@ public static partial class Scene
 		GameObject player = new GameObject("Player");
 		player.SetActive(false);
 		player.AddComponent<PlayerCharaV2>();
+		player.AddComponent<SpriteRenderer>().sprite = Spr("Player");
 		player.AddComponent<BoxCollider>().size = new Vector3(1.5f, 2.5f, 4);
 		player.transform.localPosition = new Vector3(-5, -3.2f, 0);
 		player.SetActive(true);

@@ -48,13 +48,21 @@ public class GameMgr : MonoBehaviour
 			PlayerInfo.Me.CompleteEvent(ev.NodeID, ev.ID);
 			FlagScripting = true;
 			MapEvent.Me.SendMessage(ev.FuncName, ev.Params);
+			PlayerInfo.Me.SavePlayer();
 		}
 		else if (FlagShowNodeMenu)
 		{
 			FlagShowNodeMenu = false;
 			MapEvent.Me.ShowNodeMenu();
 		}
+		// The node a walk or a teleport left the player on is kept for the next start.
+		if (PlayerInfo.Me.PosNode != savedPos)
+		{
+			savedPos = PlayerInfo.Me.PosNode;
+			PlayerInfo.Me.SavePlayer();
+		}
 	}
+	MapNode savedPos;
 
 	public void SetMapMode(Vector3 camPos)
 	{

@@ -73,6 +73,9 @@ namespace UnityEngine
 		public static void MouseMove(Vector2 px) => Input.np = px;
 		public static void MouseUp(Vector2 px) { Input.np = px; Input.nu = true; }
 
+		// A text's colour is printed when it is not the default white.
+		static string Txt(Text t) => t.text.Replace('\n', ' ') + (t.color.Equals(Color.white) ? "" : " " + t.color);
+
 		public static string Screen(Transform uiRoot)
 		{
 			var s = new StringBuilder(); var seen = new HashSet<Component>();
@@ -81,11 +84,11 @@ namespace UnityEngine
 					var l = new List<Component>(); Walk(p.go, l, false);
 					if (l.Count == 0) continue;
 					s.AppendLine("[" + p.name.Replace("(Clone)", "") + "]"); seen.UnionWith(l);
-					foreach (var t in l.OfType<Text>()) if (t.enabled && t.text != "") s.AppendLine("  " + t.text.Replace('\n', ' '));
+					foreach (var t in l.OfType<Text>()) if (t.enabled && t.text != "") s.AppendLine("  " + Txt(t));
 					foreach (var b in l.OfType<Button>()) if (b.enabled) s.AppendLine("  <" + b.name + ">");
 				}
 			var all = All();
-			foreach (var t in all.OfType<Text>()) if (!seen.Contains(t) && t.enabled && t.text != "") s.AppendLine(t.text.Replace('\n', ' '));
+			foreach (var t in all.OfType<Text>()) if (!seen.Contains(t) && t.enabled && t.text != "") s.AppendLine(Txt(t));
 			var cam = Camera.main;
 			foreach (var r in all.OfType<SpriteRenderer>()) if (r.enabled)
 				{

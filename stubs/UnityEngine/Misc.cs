@@ -61,7 +61,7 @@ namespace UnityEngine
 		public bool playOnAwake = true;
 		void Start() { if (playOnAwake) Play(); }
 		public void Play() => PlayOneShot(clip);
-		public void Stop() { }
+		public void Stop() { if (clip && isActiveAndEnabled) Console.WriteLine("stop " + clip.name); }
 		public void PlayOneShot(AudioClip clip) { if (clip && isActiveAndEnabled) Console.WriteLine("sound " + clip.name); }
 	}
 

@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Linq;
+using DataTransfer;
 using UnityEngine;
 using Xunit;
 
@@ -99,5 +101,54 @@ public class MapTests
 		n = Nodes();
 		Assert.Equal(new[] { 1, 2 }, n[0].links.Select(x => x.ID));
 		Assert.Equal(new[] { 3 }, n[4].links.Select(x => x.ID));
+	}
+
+	[Fact]
+	public void PlayerStandsWhereTheWalkStoppedAfterARestart()
+	{
+		string save = StartTests.NewSave();
+		Scene.Build(save);
+		Host.Frame();
+		GameMgr.Me.ToMapPage();
+		Host.Frames(30);
+		Program.Run("tap" + At(Nodes()[1].Pos));
+		Program.Run("frames 90");
+		Scene.Build(save);
+		Host.Frame();
+		GameMgr.Me.ToMapPage();
+		Assert.Equal(1, MapEvent.Me.PlayerAtNode.ID);
+	}
+
+	static GameEvent Ev(string func, params int[] p)
+	{
+		return new GameEvent { NodeID = 9, FuncName = func, Params = p };
+	}
+
+	static string MapState()
+	{
+		PlayerInfo p = PlayerInfo.Me;
+		return string.Join(" ", p.NodeStateList.OrderBy(k => k.Key).Select(k => k.Key + ":" + k.Value.X)) + " | "
+			+ string.Join(" ", p.LineStateList.OrderBy(k => k.Key).Select(k => k.Key + ":" + k.Value)) + " | " + string.Join(" ", p.newNodeList);
+	}
+
+	[Fact]
+	public void ShownHiddenNodesAndLinesAreSavedAndKeptAfterARestart()
+	{
+		string save = StartTests.NewSave();
+		Scene.Build(save);
+		Host.Frame();
+		GameMgr.Me.ToMapPage();
+		GameMgr.Me.EventList = new List<GameEvent> { Ev("ShowNode", 2, 3), Ev("HideNode", 1), Ev("ShowLine", 1), Ev("CloseLine", 0) };
+		Host.Frames(10);
+		Assert.Equal("0:0 1:-1 2:0 3:0 | 0:0 1:1 | 2 3", MapState());
+		Scene.Build(save);
+		Host.Frame();
+		Assert.Equal("0:0 1:-1 2:0 3:0 | 0:0 1:1 | 2 3", MapState());
+		GameMgr.Me.ToMapPage();
+		string show = Program.Run("show");
+		Assert.DoesNotContain("Level1", show);
+		Assert.Contains("Event3", show);
+		MapNode[] n = Nodes();
+		Assert.True(n[1].CheckWayClear(n[2]) && !n[0].CheckWayClear(n[1]));
 	}
 }
