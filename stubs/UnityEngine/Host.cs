@@ -23,6 +23,8 @@ namespace UnityEngine
 
 		public static void NewWorld(string saveFolder)
 		{
+			// The old world ends as a scene unloads: each live component gets OnDestroy.
+			foreach (var c in comps.ToArray()) if (c.awoke && !c.dead) Call(c, "OnDestroy");
 			foreach (var g in gos) g.dead = true;
 			foreach (var c in comps) c.dead = true;
 			gos.Clear(); comps.Clear(); rts.Clear(); kill.Clear(); pairs.Clear();

@@ -18,9 +18,9 @@ public class MapTests
 		return " " + (int)p.x + " " + (int)p.y;
 	}
 
-	static void OpenMap()
+	static void OpenMap(string save = null)
 	{
-		Scene.Build(StartTests.NewSave());
+		Scene.Build(save ?? StartTests.NewSave());
 		Host.Frame();
 		GameMgr.Me.ToMapPage();
 		Host.Frames(30);
@@ -107,15 +107,10 @@ public class MapTests
 	public void PlayerStandsWhereTheWalkStoppedAfterARestart()
 	{
 		string save = StartTests.NewSave();
-		Scene.Build(save);
-		Host.Frame();
-		GameMgr.Me.ToMapPage();
-		Host.Frames(30);
+		OpenMap(save);
 		Program.Run("tap" + At(Nodes()[1].Pos));
 		Program.Run("frames 90");
-		Scene.Build(save);
-		Host.Frame();
-		GameMgr.Me.ToMapPage();
+		OpenMap(save);
 		Assert.Equal(1, MapEvent.Me.PlayerAtNode.ID);
 	}
 
@@ -135,9 +130,7 @@ public class MapTests
 	public void ShownHiddenNodesAndLinesAreSavedAndKeptAfterARestart()
 	{
 		string save = StartTests.NewSave();
-		Scene.Build(save);
-		Host.Frame();
-		GameMgr.Me.ToMapPage();
+		OpenMap(save);
 		GameMgr.Me.EventList = new List<GameEvent> { Ev("ShowNode", 2, 3), Ev("HideNode", 1), Ev("ShowLine", 1), Ev("CloseLine", 0) };
 		Host.Frames(10);
 		Assert.Equal("0:0 1:-1 2:0 3:0 | 0:0 1:1 | 2 3", MapState());
