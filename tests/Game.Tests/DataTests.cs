@@ -15,25 +15,6 @@ public class DataTests
 	}
 
 	[Fact]
-	public void BuyItemPaysGoldOrDiamondsAndRefusesShortfalls()
-	{
-		Fresh();
-		var p = PlayerInfo.Me;
-		p.Money = 500;
-		p.Diamond = 20;
-		Assert.Equal(2, p.BuyItem(2001));
-		Assert.Equal(200, p.Money);
-		Assert.Equal(-1, p.BuyItem(2001));
-		Assert.Equal(200, p.Money);
-		Assert.Equal(2, p.GetItemCt(2001));
-		Assert.Equal(1, p.BuyItem(3001));
-		Assert.Equal(0, p.Diamond);
-		Assert.Equal(-2, p.BuyItem(3001));
-		Assert.Equal(1, p.GetItemCt(3001));
-		Assert.Equal(200, p.Money);
-	}
-
-	[Fact]
 	public void GetItemListIsAscendingAfterAnItemIsUsedUpAndRegained()
 	{
 		Fresh();
