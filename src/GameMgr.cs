@@ -55,14 +55,7 @@ public class GameMgr : MonoBehaviour
 			FlagShowNodeMenu = false;
 			MapEvent.Me.ShowNodeMenu();
 		}
-		// The node a walk or a teleport left the player on is kept for the next start.
-		if (PlayerInfo.Me.PosNode != savedPos)
-		{
-			savedPos = PlayerInfo.Me.PosNode;
-			PlayerInfo.Me.SavePlayer();
-		}
 	}
-	MapNode savedPos;
 
 	public void SetMapMode(Vector3 camPos)
 	{

@@ -35,6 +35,8 @@ public class PlayerInfo
 		{
 			posNode = value;
 			PosNodeName = value.NodeName;
+			// The node a walk or a teleport leaves the player on is kept for the next start.
+			SavePlayer();
 		}
 	}
 
@@ -132,7 +134,6 @@ public class PlayerInfo
 	{
 		if (!FlagEventComplete(nodeID, eventID))
 			doneEvents.Add(nodeID + ":" + eventID);
-		SavePlayer();
 	}
 
 	public int2 GetLevelScore(int levelID)
