@@ -51,8 +51,13 @@ public static partial class Scene
 	static partial void BuildPages(UiMgr ui, ResPool pool)
 	{
 		pages = ui.PagePrefabs = new GameObject[19];
-		foreach (PageTypes t in new[] { PageTypes.Village, PageTypes.Setup, PageTypes.Active })
-			Btn(Pg<Page>(t), t + "Close", "CloseMe");
+		Btn(Pg<Page>(PageTypes.Active), "ActiveClose", "CloseMe");
+		PageVillage v = Fill(Pg<PageVillage>(PageTypes.Village));
+		On(v.BuyBtn, v, "Buy").name = "VillageBuy";
+		Btn(v, "VillageClose", "CloseMe");
+		PageSetup st = Fill(Pg<PageSetup>(PageTypes.Setup));
+		Btn(st, "SoundBtn", "SwitchSound");
+		Btn(st, "SetupClose", "CloseMe");
 		Fill(Pg<PageCover>(PageTypes.Cover)).Bgm.clip = new AudioClip { name = "bgm" };
 		Txt(Pg<PageLoading>(PageTypes.Loading).transform, "Tip", "加载中...");
 

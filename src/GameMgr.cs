@@ -75,6 +75,8 @@ public class GameMgr : MonoBehaviour
 	public void ToMainPage()
 	{
 		UiMgr.Me.HideAllPage();
+		// The main page asks the open guide which step comes next, so the guide is open before it.
+		OpenGuide();
 		UiMgr.Me.ShowPage(PageTypes.Main, PageShiftType.Add);
 		if (PageInfoTitle.Me == null) UiMgr.Me.ShowPage(PageTypes.InfoTitle, PageShiftType.Add);
 	}
@@ -85,11 +87,17 @@ public class GameMgr : MonoBehaviour
 		UiMgr.Me.ShowPage(PageTypes.Map, PageShiftType.Add);
 	}
 
+	// Opens the Guide page if the guide still runs; false once it is complete.
+	bool OpenGuide()
+	{
+		if (PlayerPrefs.HasKey("GuideComplete")) return false;
+		if (PageGuide.Me == null) UiMgr.Me.ShowPage(PageTypes.Guide, PageShiftType.Add);
+		return true;
+	}
+
 	public bool ShowGuide(GuideStep step)
 	{
-		if (PlayerPrefs.HasKey("GuideComplete")) return true;
-		if (PageGuide.Me == null) UiMgr.Me.ShowPage(PageTypes.Guide, PageShiftType.Add);
-		return PageGuide.Me.ShowGuide(step);
+		return !OpenGuide() || PageGuide.Me.ShowGuide(step);
 	}
 
 	public void PlayerHit(int atk)
@@ -103,6 +111,7 @@ public class GameMgr : MonoBehaviour
 	{
 		StageMgr sm = StageMgr.Me;
 		sm.ClearStage();
+		PlayerInfo.Me.UseItemInStage(null);
 		if (reason == 1)
 		{
 			int exp, money;

@@ -96,6 +96,10 @@ public class PageShop : Page, IPageSelectIcon
                     UiMgr.Me.ShowInfo("钻石不足", GD.RedText, shopCtr.InfoShowPos, 2);
                 }
             }
+            else
+            {
+                shopCtr.UpdateSelectItem();
+            }
         }
         else
         {

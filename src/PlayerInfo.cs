@@ -50,6 +50,7 @@ public class PlayerInfo
 			actionPt = value;
 			if (ActPtUpdate != null)
 				ActPtUpdate(value);
+			SavePlayer();
 		}
 	}
 

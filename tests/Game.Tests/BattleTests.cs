@@ -6,7 +6,7 @@ using Xunit;
 public class BattleTests
 {
 	// The battle of the level at that map node, entered by the level page's start button (guide done).
-	static void Fight(string node)
+	static void Fight(string node, int pick = -1)
 	{
 		Scene.Build(StartTests.NewSave());
 		PlayerPrefs.SetInt("GuideComplete", 1);
@@ -16,6 +16,7 @@ public class BattleTests
 		PlayerInfo.Me.PosNodeName = node;
 		Program.Run("click GameBtn");
 		UiMgr.Me.ShowPage(PageTypes.LevelInfo, PageShiftType.AddExclusive);
+		if (pick >= 0) Program.Run("call PageLevelInfo.Select " + pick);
 		Program.Run("click startLevelBtn");
 		for (int i = 0; i < 60 && !StageMgr.Me.FlagPlaying; i++) Host.Frame();
 		Assert.True(StageMgr.Me.FlagPlaying);
@@ -85,7 +86,7 @@ public class BattleTests
 	[Fact]
 	public void WinningGivesRewardSavesScoreAndRunsPassLevelEventsOnMap()
 	{
-		Fight("竹林");
+		Fight("竹林", 1);
 		Cut(112, "474 756 690 324");
 		Cut(230, "474 756 690 324");
 		Host.Frames(200);
@@ -99,6 +100,8 @@ public class BattleTests
 		Assert.Equal(-1, PlayerInfo.Me.LastPassLevelID);
 		Assert.Equal(600, PlayerInfo.Me.Money);
 		Assert.Equal("1:1:2", PlayerPrefs.GetString("s0Score"));
+		// The picked 大力量药水 counted for that stage only.
+		Assert.Equal(12, PlayerInfo.Me.NowAtkValue);
 	}
 
 	[Fact]

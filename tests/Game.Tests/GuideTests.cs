@@ -43,16 +43,22 @@ public class GuideTests
 		Hand(GuideStep.GuideReturnMain, new Vector3(-867, -451));
 	}
 
-	[Fact]
-	public void RestartAfterDoubleKillResumesAtCharacterStep()
+	// Starts on a save whose finished guide steps are those given.
+	static void Resume(string completed)
 	{
 		string save = StartTests.NewSave();
 		Scene.Build(save);
-		PlayerPrefs.SetString("GCompleted", "0,1,2,3,4,5");
+		PlayerPrefs.SetString("GCompleted", completed);
 		Scene.Build(save);
 		Host.Frame();
 		Program.Run("click StartGame");
 		Host.Frames(60);
+	}
+
+	[Fact]
+	public void RestartAfterDoubleKillResumesAtCharacterStep()
+	{
+		Resume("0,1,2,3,4,5");
 		Hand(GuideStep.GuideEnhanceChara, new Vector3(824, -440));
 		Click(10);
 		Assert.Contains("[Chara]", Program.Run("show"));
@@ -66,5 +72,15 @@ public class GuideTests
 		Click(10);
 		Click(10);
 		Assert.Equal(2002, PlayerInfo.Me.EquipWeapon);
+	}
+
+	[Fact]
+	public void RestartAfterCharacterStepResumesAtWeaponStep()
+	{
+		Resume("0,1,2,3,4,5,6");
+		Hand(GuideStep.GuideSelectWeapon, new Vector3(476, -440));
+		Assert.True(PageGuide.Me.Mask.gameObject.activeSelf);
+		Click(10);
+		Assert.Contains("[Equip]", Program.Run("show"));
 	}
 }

@@ -30,6 +30,8 @@ public class LevelInfoTests
 		Assert.Equal(600, PlayerInfo.Me.Money);
 		Assert.Equal(50, PlayerInfo.Me.CharaExp);
 		Assert.Equal(4, PlayerInfo.Me.ActionPt);
+		Scene.Build(Application.persistentDataPath);
+		Assert.Equal(4, PlayerInfo.Me.ActionPt);
 	}
 
 	[Fact]

@@ -66,14 +66,21 @@ public class MapTests
 		Assert.Equal(new[] { n[1], n[0] }, map.FindPath(n[2], n[0]));
 	}
 
-	[Fact]
-	public void ImmediateEventsRunInOrderOnceThenTheMenuOpens()
+	// Arrives at node 3, whose events talk, add village goods and teleport the player to village node 0.
+	static void ArriveAtShrine()
 	{
 		Scene.Build(StartTests.NewSave());
 		Host.Frame();
 		PlayerInfo.Me.PosNodeName = "神秘祠堂";
+		PlayerPrefs.SetInt("GuideComplete", 1);
 		GameMgr.Me.ToMapPage();
 		MapEvent.Me.ReachNodeEvent();
+	}
+
+	[Fact]
+	public void ImmediateEventsRunInOrderOnceThenTheMenuOpens()
+	{
+		ArriveAtShrine();
 		Assert.DoesNotContain("sound s5", Program.Run("frames 90"));
 		Assert.True(PageTalk.Me);
 		string o = Program.Run("click TalkBtn") + Program.Run("frames 150");
@@ -84,6 +91,35 @@ public class MapTests
 		Assert.Equal(new[] { 2003, 2004, 3002, 3003 }, MapEvent.Me.ShopItemList);
 		Assert.Equal(0, MapEvent.Me.PlayerAtNode.ID);
 		Assert.True(Open(PageTypes.Village));
+	}
+
+	[Fact]
+	public void VillageSellsTheGoodsTheEventsAdded()
+	{
+		ArriveAtShrine();
+		Program.Run("frames 90");
+		Program.Run("click TalkBtn");
+		Program.Run("frames 150");
+		Assert.Contains("[Village]\n  忍者刀\n  名刀村正\n  经验卷轴\n  招财猫", Program.Run("show"));
+		Program.Run("call PageVillage.Select 1");
+		Assert.Contains("名刀村正\n  传说中的名刀，攻击力+20\n  3000", Program.Run("show"));
+		Program.Run("click VillageBuy");
+		Assert.Contains("金币不足", Program.Run("show"));
+		PlayerInfo.Me.Money = 3500;
+		Program.Run("click VillageBuy");
+		Assert.Equal(500, PlayerInfo.Me.Money);
+		Assert.Equal(1, PlayerInfo.Me.GetItemCt(2004));
+		Assert.Contains("[Gain]\n  名刀村正", Program.Run("show"));
+		// Arriving again resets the goods: the village is empty and buying does nothing.
+		Program.Run("frames 90");
+		Program.Run("click Gain(Clone)");
+		Program.Run("click VillageClose");
+		Program.Run("tap 960 540");
+		Assert.DoesNotContain("Exception", Program.Run("click VillageBuy"));
+		string show = Program.Run("show");
+		Assert.Contains("[Village]\n  <VillageBuy>", show);
+		Assert.DoesNotContain("忍者刀", show);
+		Assert.Equal(500, PlayerInfo.Me.Money);
 	}
 
 	[Fact]

@@ -22,6 +22,7 @@ public class ShopTests
 		Program.Run("call PageShop.Buy");
 		Assert.Contains("金币 200", Program.Run("show"));
 		Assert.Equal(2, PlayerInfo.Me.GetItemCt(2001));
+		Assert.Equal("2", System.Array.Find(PageShop.Me.GetComponentsInChildren<ItemIcon>(), i => i.name == "Item2001").CountTxt.text);
 		Program.Run("call PageShop.Buy");
 		Assert.Contains("金币不足", Program.Run("show"));
 		Assert.Equal(200, PlayerInfo.Me.Money);

@@ -26,14 +26,29 @@ public class StartTests
 		Assert.Contains(PlayerInfo.Me.Money.ToString(), Program.Run("show"));
 	}
 
+	// Starts on that save up to the Setup page; returns what the cover printed.
+	static string StartToSetup(string save)
+	{
+		Scene.Build(save);
+		string cover = Program.Run("frames 2");
+		Program.Run("click StartGame");
+		Host.Frames(60);
+		Program.Run("call PageMain.ShowSetup");
+		return cover;
+	}
+
 	[Fact]
-	public void StoredSoundOffDisablesCoverMusic()
+	public void SoundSwitchIsFollowedByTheCoverAtTheNextStart()
 	{
 		string save = NewSave();
-		Scene.Build(save);
-		PlayerPrefs.SetInt("s0SoundState", 0);
-		Scene.Build(save);
-		Assert.DoesNotContain("sound bgm", Program.Run("frames 2"));
-		Assert.False(UiMgr.Me.Pages[0].GetComponent<PageCover>().Bgm.enabled);
+		StartToSetup(save);
+		Assert.Contains("声音：开", Program.Run("show"));
+		Program.Run("click SoundBtn");
+		Assert.Contains("声音：关", Program.Run("show"));
+		Assert.DoesNotContain("sound bgm", StartToSetup(save));
+		Assert.Contains("声音：关", Program.Run("show"));
+		Program.Run("click SoundBtn");
+		Assert.Contains("声音：开", Program.Run("show"));
+		Assert.Contains("sound bgm", StartToSetup(save));
 	}
 }
