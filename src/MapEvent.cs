@@ -507,7 +507,11 @@ public class MapEvent : MonoBehaviour
                 {
                     if (GetLineState(lineNodes[i].LineID) == 0)
                     {
-                        lineNodes[i].ShowWay(null, 0.5f);
+                        lineNodes[i].HideLink();
+                    }
+                    else
+                    {
+                        lineNodes[i].ShowWay(lineNodes[i].startNode, 1);
                     }
                 }
             }

@@ -40,7 +40,7 @@ public class PageMain : Page
         me = this;
         bgObj = Instantiate(BgAni).transform;
         bgObj.localPosition = Vector3.zero;
-        GameBtn.onClick.AddListener(delegate { GameBtn.onClick = null; GameMgr.Me.ToMapPage(); });
+        GameBtn.onClick.AddListener(delegate { GameBtn.onClick.RemoveAllListeners(); GameMgr.Me.ToMapPage(); });
         PlayerInfo.Me.ActPtUpdate += NumActiveRate.SetNewValue;
         RefreshActive();
         RefreshPackBtn();

@@ -51,7 +51,7 @@ public class SigninItemIcon : MonoBehaviour, IPageSelectIcon {
             timeCheckShow.x += Time.deltaTime;
             float size = GD.GetInterRate(timeCheckShow, 1);
             checkTm.localScale = new Vector3(size, size, 1);
-            yield return new WaitForSeconds(Time.deltaTime);
+            yield return null;
         }
         checkTm.localScale = Vector3.one;
     }
