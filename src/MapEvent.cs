@@ -140,7 +140,6 @@ public class MapEvent : MonoBehaviour
             nodeStateList = PlayerInfo.Me.NodeStateList;
         }
 
-        GameObject objTmp;
         MapNode mpnTmp;
         string _posNodeName = PlayerInfo.Me.PosNodeName;
 
@@ -150,8 +149,7 @@ public class MapEvent : MonoBehaviour
         {
             // TypeCode indexes Icons directly, so every type code stored in the map data needs a
             // prefab slot in that array.
-            objTmp = Instantiate(Icons[nodes[i].TypeCode]) as GameObject;
-            mpnTmp = objTmp.GetComponent<MapNode>();
+            mpnTmp = Instantiate(Icons[nodes[i].TypeCode]).GetComponent<MapNode>();
             mpnTmp.InitMe(nodes[i], nodeRoot, GetNodeState(nodes[i].ID));
 
             if (nodes[i].NodeName == _posNodeName)
@@ -674,7 +672,7 @@ public class MapEvent : MonoBehaviour
             return false;
         }
         endNode.AddLinkNode(startNode);
-        LineCtr _tmpLine = (Instantiate(LinkLine) as GameObject).GetComponent<LineCtr>();
+        LineCtr _tmpLine = Instantiate(LinkLine).GetComponent<LineCtr>();
         _tmpLine.SetupMe(lineID, startNode, endNode, lineState);
         lineNodes.Add(_tmpLine);
         return true;
@@ -838,7 +836,7 @@ public class MapEvent : MonoBehaviour
     {
         fromPos = playerAtNode.Pos;
         tarPos = tn.Pos;
-        GameObject efx = Instantiate(ResPool.Me.MapEfxList[0]) as GameObject;
+        GameObject efx = Instantiate(ResPool.Me.MapEfxList[0]);
         efx.transform.SetParent(playerAtNode.transform);
         efx.transform.localPosition = new Vector3(0, 0.8f, -1);
         Destroy(efx, 1);
@@ -879,7 +877,7 @@ public class MapEvent : MonoBehaviour
         tarPos = playerAtNode.Pos;
         nowPos = tarPos;
 
-        efx = Instantiate(ResPool.Me.MapEfxList[0]) as GameObject;
+        efx = Instantiate(ResPool.Me.MapEfxList[0]);
         efx.transform.SetParent(playerAtNode.transform);
         efx.transform.localPosition = new Vector3(0, 0.8f, -1);
         Destroy(efx, 1);

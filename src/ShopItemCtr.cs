@@ -60,7 +60,7 @@ public class ShopItemCtr : MonoBehaviour {
         // The content width grows with the item count, so three items give 720 wide.
         iconRoot.sizeDelta = new Vector2(ItemIconSize * count, 250);
         for (int i = 0; i < count; i++) {
-            go = Instantiate(ResPool.Me.ItemIconObj) as GameObject;
+            go = Instantiate(ResPool.Me.ItemIconObj);
             iconList.Add(go);
             var icn = go.GetComponent<ItemIcon>();
             // Item ids are type times 1000 plus index, so type 3 index 2 gives 3002.
