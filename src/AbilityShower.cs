@@ -63,8 +63,7 @@ public class AbilityShower : MonoBehaviour {
 
     IEnumerator RefreshNum() {
         while (GD.TimePass(ref timeNumAni)) {
-            int newfix = GD.ShowNumAni(nFixNum, tFixNum, timeNumAni);
-            ShowNum(GD.ShowNumAni(nBaseNum, tBaseNum, timeNumAni), newfix);
+            ShowNum(GD.ShowNumAni(nBaseNum, tBaseNum, timeNumAni), GD.ShowNumAni(nFixNum, tFixNum, timeNumAni));
             yield return new WaitForSeconds(Time.deltaTime);
         }
         // Writes the exact targets after the loop and makes them the new start values for the next

@@ -1022,8 +1022,7 @@ public class MapEvent : MonoBehaviour
     /// <returns></returns>
     public Vector3 GetNodeUiPosition(int index)
     {
-        Vector3 _tmpv3 = Vector3.zero;
-        _tmpv3 = mapNodes[index].Pos - GameMgr.Me.GameCam.NowPos;
+        Vector3 _tmpv3 = mapNodes[index].Pos - GameMgr.Me.GameCam.NowPos;
         _tmpv3 = GameMgr.Me.GameCam.CameraObj.WorldToViewportPoint(_tmpv3);
         _tmpv3.x -= 0.5f;
         _tmpv3.y -= 0.5f;

@@ -104,9 +104,7 @@ public class PageLevelInfo: Page, IPageSelectIcon {
 		}
 		
 		
-		string str = StrRes.LevelDesc[LevelID];
-		
-		LevelDesc.text = str;
+		LevelDesc.text = StrRes.LevelDesc[LevelID];
 		
 		ReqAtkValue.text = reqAtkValueNum.ToString();
 		

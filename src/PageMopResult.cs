@@ -18,10 +18,8 @@ public class PageMopResult : Page
     protected override void InitMe()
     {
         base.InitMe();
-        int t = PlayerInfo.Me.PosNode.LevelID;
-
         int expReward, moneyReward;
-        DataTransfer.ODB.GetStageReward(t, out expReward, out moneyReward);
+        DataTransfer.ODB.GetStageReward(PlayerInfo.Me.PosNode.LevelID, out expReward, out moneyReward);
 
         StartCoroutine(stageExp.ShowMe(expReward, 0.4f));
         StartCoroutine(stageMoney.ShowMe(moneyReward, 0.6f));
