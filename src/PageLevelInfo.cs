@@ -64,9 +64,9 @@ public class PageLevelInfo: Page, IPageSelectIcon {
 		}
 
 		Dictionary<int, int> itemList = PlayerInfo.Me.GetItemList(1);
-		samePropsIndex = IsHaveSameProps(itemList);
+		samePropsIndex = FindSamePropsIndex(itemList);
 		
-		int i2 = 0;
+		int slotIndex = 0;
 		itemCheckList = new bool[itemList.Count];
 		circleList = new CircleShow[itemList.Count];
 
@@ -80,13 +80,13 @@ public class PageLevelInfo: Page, IPageSelectIcon {
 		{
 			ItemIcon iconTemp = Instantiate(ResPool.Me.ItemIconObj).GetComponent<ItemIcon>();
 			
-			iconTemp.InitMe(itemRoot, Me, i2, kv.Key, false);
+			iconTemp.InitMe(itemRoot, Me, slotIndex, kv.Key, false);
 			
-			// The slot index i2 also indexes itemCheckList and circleList, so these stay aligned
+			// The slot index also indexes itemCheckList and circleList, so these stay aligned
 			// with the dictionary order.
-			iconTemp.Pos = new Vector3(126.5f + i2 * 220, 0, 0);
+			iconTemp.Pos = new Vector3(126.5f + slotIndex * 220, 0, 0);
 
-			itemCheckList[i2] = false;
+			itemCheckList[slotIndex] = false;
 
 			iconTemp.ImageSize = 0.85f;
 			
@@ -98,9 +98,9 @@ public class PageLevelInfo: Page, IPageSelectIcon {
 			circle.transform.localPosition = Vector3.zero;
 			circle.transform.localScale = Vector3.one;
 			circle.HideCircle();
-			circleList[i2] = circle;
+			circleList[slotIndex] = circle;
 
-			i2++;
+			slotIndex++;
 		}
 		
 		
@@ -176,9 +176,9 @@ public class PageLevelInfo: Page, IPageSelectIcon {
 
 	List<int> samePropsIndex;
 
-	List<int> IsHaveSameProps(Dictionary<int, int> itemList)
+	List<int> FindSamePropsIndex(Dictionary<int, int> itemList)
 	{
-		List<int> isSameProps = new List<int>();
+		List<int> indexes = new List<int>();
 		int i = 0;
 		foreach(int itemID in itemList.Keys)
 		{
@@ -190,13 +190,13 @@ public class PageLevelInfo: Page, IPageSelectIcon {
 			// Items 1000 and 1001 exclude each other: picking one unticks the other.
 			if( itemID == 1000 || itemID == 1001)
 			{
-				isSameProps.Add(i);
+				indexes.Add(i);
 			}	
 			
 			i++;
 		}
-		isSameProps.TrimExcess();
-		return isSameProps;
+		indexes.TrimExcess();
+		return indexes;
 	}
 
 	bool[] itemCheckList;
