@@ -26,15 +26,15 @@ public class ShopItemCtr : MonoBehaviour {
     List<GameObject> iconList = new List<GameObject>();
     public List<int> wpIDList = new List<int>();
     //默认资源图标
-    Vector3 defaultCustNumPos = new Vector3(334, 100, 0);
-    int defaultCustNumFontSize = 160;
-    Vector3 defaultCustIconPos = new Vector3(50, -173, 0);
-    Vector2 defaultCustIconSize = new Vector2(77.046f, 78.446f);
+    Vector3 defaultCostNumPos = new Vector3(334, 100, 0);
+    int defaultCostNumFontSize = 160;
+    Vector3 defaultCostIconPos = new Vector3(50, -173, 0);
+    Vector2 defaultCostIconSize = new Vector2(77.046f, 78.446f);
     //处理道具资源图标
-    Vector3 changeCustNumPos = new Vector3(334, 0, 0);
-    int changeCustNumFontSize = 180;
-    Vector3 changeCustIconPos = new Vector3(50, -270, 0);
-    Vector2 changeCustIconSize = new Vector2(120, 120);
+    Vector3 changeCostNumPos = new Vector3(334, 0, 0);
+    int changeCostNumFontSize = 180;
+    Vector3 changeCostIconPos = new Vector3(50, -270, 0);
+    Vector2 changeCostIconSize = new Vector2(120, 120);
 
     public int Cost { get { return cost; } }
     public string ItemName { get { return itemName; } }
@@ -104,22 +104,22 @@ public class ShopItemCtr : MonoBehaviour {
         cost = DataTransfer.ODB.GetItemData(idNum, 1);
         // Type 4 ids (4000 to 4999) use the larger cost text layout.
         if (idNum / 1000 == 4) { //道具类
-            costNum.rectTransform.localPosition = changeCustNumPos;
-            costNum.fontSize = changeCustNumFontSize;
+            costNum.rectTransform.localPosition = changeCostNumPos;
+            costNum.fontSize = changeCostNumFontSize;
         } else {
-            costNum.rectTransform.localPosition = defaultCustNumPos;
-            costNum.fontSize = defaultCustNumFontSize;
+            costNum.rectTransform.localPosition = defaultCostNumPos;
+            costNum.fontSize = defaultCostNumFontSize;
         }
         costNum.text = cost.ToString();
         // Resource types 0 to 2 index ResIcons directly; any other type shows icon 1.
         if (rType < 3) {
             resIcon.sprite = ResPool.Me.ResIcons[rType];
             if (rType == 2) {
-                resIcon.rectTransform.localPosition = changeCustIconPos;
-                resIcon.rectTransform.sizeDelta = changeCustIconSize;
+                resIcon.rectTransform.localPosition = changeCostIconPos;
+                resIcon.rectTransform.sizeDelta = changeCostIconSize;
             } else {
-                resIcon.rectTransform.localPosition = defaultCustIconPos;
-                resIcon.rectTransform.sizeDelta = defaultCustIconSize;
+                resIcon.rectTransform.localPosition = defaultCostIconPos;
+                resIcon.rectTransform.sizeDelta = defaultCostIconSize;
             }
         } else {
             resIcon.sprite = ResPool.Me.ResIcons[1];
