@@ -12,10 +12,6 @@ public class PageCover : Page {
 	/// </summary>
 	Vector2 timeDelayLoading=new Vector2(0f, .5f);
 	
-	public PageCover()
-	{
-	}
-
 	public override PageTypes PageEnum
 	{
 		get{
