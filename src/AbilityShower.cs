@@ -43,7 +43,7 @@ public class AbilityShower : MonoBehaviour {
         baseNum.text = num.ToString();
         // Colour compares the target, not the shown number, against the value given to InitMe.
         if (tBaseNum > originValue) {
-            baseNum.color = new Color(0.215f, 0.88f, 0.575f, 1);
+            baseNum.color = GD.GreenText;
         } else if (tBaseNum == originValue) {
             baseNum.color = Color.black;
         } else {
@@ -52,7 +52,7 @@ public class AbilityShower : MonoBehaviour {
 
         if (fix > 0) {
             fixNum.text = "+" + fix.ToString();
-            fixNum.color = new Color(0.215f, 0.88f, 0.575f, 1);
+            fixNum.color = GD.GreenText;
         } else if (fix < 0) {
             fixNum.color = GD.RedText;
             fixNum.text = fix.ToString();

@@ -20,7 +20,7 @@ public class PageEquip : Page, IPageSelectIcon {
 			icn.InitMe(iconRoot, this, i, ids[i], false);
 			icn.SetName(ODB.GetItemName(ids[i]));
 			icn.SetCount(PlayerInfo.Me.GetItemCt(ids[i]));
-			icn.Pos = new Vector3(120 + i * 240, 0, 0);
+			icn.Pos = new Vector3(120 + i * ShopItemCtr.ItemIconSize, 0, 0);
 		}
 		EquipBtn.onClick.AddListener(wShower.EquipItem);
 		Select(Mathf.Max(0, ids.IndexOf(PlayerInfo.Me.EquipWeapon)));
